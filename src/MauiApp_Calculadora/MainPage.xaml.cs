@@ -20,6 +20,7 @@ public partial class MainPage : ContentPage
 	readonly string SeparadorDecimal;
 
 	static readonly ClassOperaComplex kkC = new();
+	readonly Class_Cur_Prot Calculado = new();
 	bool enrueda = false;
 
 	bool bCompl, bProt, bProg = false;
