@@ -130,11 +130,9 @@ public class Label : View
 {
 	string text;
 	Color textColor;
-	double fontSize;
 
 	public string Text { get => text; set => Set(ref text, value); }
 	public Color TextColor { get => textColor; set => Set(ref textColor, value); }
-	public double FontSize { get => fontSize; set => Set(ref fontSize, value); }
 }
 
 public class Button : View
