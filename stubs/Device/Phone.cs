@@ -17,14 +17,14 @@ public sealed class Phone
 		Page.Layout(new Rect(0, 0, 400, 800));
 	}
 
-	// Una línea: `rotate`, o el x:Name o el texto de un botón en pantalla; devuelve la pantalla
+	// Una línea: `rotate`, o el x:Name o el texto de un botón en pantalla (el último: el teclado); devuelve la pantalla
 	public string Do(string line)
 	{
 		if (line == "rotate")
 			Page.Layout(new Rect(0, 0, Page.Height, Page.Width));
 		else if (Page.FindByName(line) is Button named && OnScreen(named))
 			named.SendClicked();
-		else if (Elements().OfType<Button>().FirstOrDefault(b => b.Text == line && OnScreen(b)) is Button button)
+		else if (Elements().OfType<Button>().LastOrDefault(b => b.Text == line && OnScreen(b)) is Button button)
 			button.SendClicked();
 		else
 			return "no button on screen: " + line + "\n" + Screen();

@@ -116,9 +116,9 @@ public class JobTests
 			phone.Do("1");
 		Assert.Equal(("", ""), (Text(phone, "P_cDec"), Text(phone, "P_cBin")));
 
-		foreach (var line in new[] { "P_cBin", "1", "0", "1" })
+		foreach (var line in new[] { "P_cBin", "1", "1", "0", "1" })
 			phone.Do(line);
-		Assert.Equal(("5", "5"), (Text(phone, "P_cDec"), Text(phone, "P_cHex")));
+		Assert.Equal(("13", "D"), (Text(phone, "P_cDec"), Text(phone, "P_cHex")));
 	}
 
 	[Fact]
