@@ -223,7 +223,7 @@ public partial class MainPage : ContentPage
         {
             if (IsNumeric(P_cDec.Text) && P_cDec.Text.Length>0)
             {
-                if (Convert.ToDouble(P_cDec.Text) < 4294967295d)
+                if (Convert.ToDouble(P_cDec.Text) <= 4294967295d)
                 {
                     P_cHex.Text = Convert.ToUInt32(P_cDec.Text).ToString("X");
                     // Organiza el número en bloques de 4 bits
@@ -242,7 +242,11 @@ public partial class MainPage : ContentPage
                     }
                     P_cBin.Text = programada;
                 }
-
+                else // más de 32 bits: como en hexadecimal, se vacían los otros dos
+                {
+                    P_cHex.Text = "";
+                    P_cBin.Text = "";
+                }
             }
             else    
             {

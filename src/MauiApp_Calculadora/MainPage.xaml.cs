@@ -564,7 +564,10 @@ public partial class MainPage : ContentPage
 			Textsalida = Textsalida.Replace("√", "sqr");
 			Textsalida = Textsalida.Replace("π", "pi");
 			kkC.T_Op = Textsalida.Replace("=", "");
-			cantResultados++;
+			if (cantResultados < resultados.Length - 1)
+				cantResultados++;
+			else // historial lleno: se descarta el resultado más antiguo
+				Array.Copy(resultados, 2, resultados, 1, cantResultados - 1);
 			rueda = cantResultados;
 			Textsalida = kkC.T_Op;
 			resultados[cantResultados] = Textsalida;

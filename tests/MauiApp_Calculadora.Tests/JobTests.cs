@@ -43,6 +43,15 @@ public class JobTests
 
 		phone.Do("∧");
 		Assert.Equal("1+2 = 3\n2 * 3 = 6\n3", Text(phone, "Cuadro"));
+
+		// con el historial lleno se descarta el más antiguo, sin perder los últimos
+		phone.Do("C");
+		for (int i = 0; i < 99; i++) { phone.Do("7"); phone.Do("="); }
+		foreach (var line in new[] { "8", "=", "C", "∧" })
+			phone.Do(line);
+		Assert.Equal("8", Text(phone, "Cuadro"));
+		phone.Do("∧");
+		Assert.Equal("7", Text(phone, "Cuadro"));
 	}
 
 	[Fact]
@@ -119,6 +128,12 @@ public class JobTests
 		foreach (var line in new[] { "P_cBin", "1", "1", "0", "1" })
 			phone.Do(line);
 		Assert.Equal(("13", "D"), (Text(phone, "P_cDec"), Text(phone, "P_cHex")));
+
+		foreach (var line in new[] { "P_cDec", "C", "4", "2", "9", "4", "9", "6", "7", "2", "9", "5" })
+			phone.Do(line);
+		Assert.Equal(("FFFFFFFF", "1111 1111 1111 1111 1111 1111 1111 1111"), (Text(phone, "P_cHex"), Text(phone, "P_cBin")));
+		phone.Do("0"); // más de 32 bits
+		Assert.Equal(("", ""), (Text(phone, "P_cHex"), Text(phone, "P_cBin")));
 	}
 
 	[Fact]
