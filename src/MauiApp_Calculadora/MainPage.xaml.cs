@@ -508,9 +508,7 @@ public partial class MainPage : ContentPage
         }
         else if (kk.Text == "=")
         {
-            var evt = new PropertyChangedEventArgs("Text");
-            object obj = CuadroEditor;
-            ProgRecalcula(obj, evt);
+            ProgRecalcula(CuadroEditor, new PropertyChangedEventArgs("Text"));
         }
         else
         {
