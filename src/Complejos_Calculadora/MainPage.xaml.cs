@@ -223,7 +223,7 @@ public partial class MainPage : ContentPage
         {
             if (IsNumeric(P_cDec.Text) && P_cDec.Text.Length>0)
             {
-                if (Convert.ToDouble(P_cDec.Text) <= 4294967295d)
+                if (Convert.ToDouble(P_cDec.Text) <= uint.MaxValue)
                 {
                     P_cHex.Text = Convert.ToUInt32(P_cDec.Text).ToString("X");
                     // Organiza el número en bloques de 4 bits
