@@ -1,6 +1,6 @@
 using System.Globalization;
 using Xunit;
-using static MauiApp_Calculadora.Tests.JobTests;
+using static MauiApp_Calculadora.Tests.ScreenTests;
 
 namespace MauiApp_Calculadora.Tests;
 

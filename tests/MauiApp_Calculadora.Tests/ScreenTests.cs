@@ -6,9 +6,9 @@ using Xunit;
 namespace MauiApp_Calculadora.Tests;
 
 // Un test por trabajo de la pantalla, tocando botones como en el teléfono
-public class JobTests
+public class ScreenTests
 {
-	public JobTests() => CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+	public ScreenTests() => CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
 	internal static Phone Taps(params string[] lines)
 	{
